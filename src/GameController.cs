@@ -39,6 +39,7 @@ public class GameController : MonoBehaviour
 
     private Vector3 currentTargetPosition;
     private float time;
+    private int sweep;
 
     public RectTransform scoreObj;
     public RectTransform bestScoreObj;
@@ -142,11 +143,17 @@ public class GameController : MonoBehaviour
 
     IEnumerator UpdateBallLine(Vector3 newTargetPosition)
     {
-        moveCanon = true;
-        while (true)
+        // A new sweep started mid-way takes over from where the running one has brought the aim.
+        if (moveCanon)
         {
-            // time rises by twice the frame delta, so each sweep lasts about half a second. A new
-            // sweep started mid-way shares this field with the running one.
+            currentTargetPosition = balls.GetComponent<_2D_Reflection>().current_dir + balls.transform.position;
+            time = 0f;
+        }
+        int id = ++sweep;
+        moveCanon = true;
+        while (id == sweep)
+        {
+            // time rises by twice the frame delta, so each sweep lasts about half a second.
             if (time > 1f)
             {
                 time = 0f;

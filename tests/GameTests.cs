@@ -132,6 +132,12 @@ public class GameTests
         Run("wait 0.3");
         Assert.False(Game.moveCanon || Game.balls.GetComponent<LineRenderer>().positionCount == 0);
         Assert.InRange(aim.current_dir.x, 3.5f, 4f);
+        Game.UpdateLineRenderer(new Vector3(-4, 2, 0));
+        Run("wait 0.25");
+        Game.UpdateLineRenderer(new Vector3(4, 2, 0));
+        Run("wait 0.3");
+        Assert.True(Game.moveCanon);
+        Assert.InRange(aim.current_dir.x, 1.5f, 3.5f);
     }
 
     [Fact]

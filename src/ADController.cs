@@ -36,9 +36,9 @@ public class ADController : MonoBehaviour
 
     void InitInterstitial()
     {
-        GoogleMobileAd.OnInterstitialLoaded += OnInterstisialsLoaded;
-        GoogleMobileAd.OnInterstitialOpened += OnInterstisialsOpen;
-        GoogleMobileAd.OnInterstitialClosed += OnInterstisialsClosed;
+        GoogleMobileAd.OnInterstitialLoaded += OnInterstitialsLoaded;
+        GoogleMobileAd.OnInterstitialOpened += OnInterstitialsOpen;
+        GoogleMobileAd.OnInterstitialClosed += OnInterstitialsClosed;
         GoogleMobileAd.LoadInterstitialAd();
     }
 
@@ -50,7 +50,7 @@ public class ADController : MonoBehaviour
         GoogleMobileAd.ShowInterstitialAd();
     }
 
-    void OnInterstisialsClosed()
+    void OnInterstitialsClosed()
     {
         // Resets time after the ad closes and preloads the next interstitial so the following show
         // has one ready.
@@ -58,12 +58,12 @@ public class ADController : MonoBehaviour
         GoogleMobileAd.LoadInterstitialAd();
     }
 
-    void OnInterstisialsOpen()
+    void OnInterstitialsOpen()
     {
 
     }
 
-    void OnInterstisialsLoaded()
+    void OnInterstitialsLoaded()
     {
 
     }

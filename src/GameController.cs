@@ -129,15 +129,15 @@ public class GameController : MonoBehaviour
         gameOverCoinText.text = DataController.instance.Coin.ToString();
     }
 
-    public void UpdateLineRenderer(Vector3 targetPostion)
+    public void UpdateLineRenderer(Vector3 targetPosition)
     {
         // The first target only sets the start point; later targets sweep the aim line toward
         // them.
         if (currentTargetPosition == Vector3.zero)
-            currentTargetPosition = targetPostion;
+            currentTargetPosition = targetPosition;
         else
         {
-            StartCoroutine(UpdateBallLine(targetPostion));
+            StartCoroutine(UpdateBallLine(targetPosition));
         }
     }
 
